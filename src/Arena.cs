@@ -90,6 +90,7 @@ public class Arena : MonoBehaviour
 
 		// If the tag lookup failed, this looks the player up by the name "Player".
 		OnGoToTrainingRoom();
+		OnMakeTrainIntro();
 		playerLife.SetValueCurrent(playerLife.valueMax);
 		enemyLife.gameObject.SetActive(false);
 		playerPower.SetValueCurrent(0);
