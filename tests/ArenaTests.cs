@@ -75,6 +75,8 @@ public class ArenaTests
 		Run(0.5f);
 		Assert.Equal(RomanPlayer.PlayerStates.WALKING, player.GetState());
 		Assert.InRange(player.transform.position.x, -7.9f, -4.1f);
+		RunUntil(() => log.ToString().Contains("End of the player animation"));
+		Assert.Equal(RomanPlayer.PlayerStates.RUNNING, player.GetState());
 		RunUntil(() => player.transform.position == At("playerPosition"));
 		Assert.Equal(At("cameraPosition"), Camera.main.transform.position);
 		RunUntil(() => log.ToString().Contains("Set game ready"));
@@ -146,6 +148,11 @@ public class ArenaTests
 		Assert.Equal(20, arena.playerLife.valueMax);
 		Assert.Equal(20, arena.playerLife.valueCurrent);
 		Assert.Equal(10, arena.playerPower.valueCurrent);
+		RunUntil(() => player.GetState() == RomanPlayer.PlayerStates.RUNNING);
+		Vector3 from = player.transform.position;
+		Run(0.5f);
+		Assert.NotEqual(from, player.transform.position);
+		Assert.Equal(from.magnitude, player.transform.position.magnitude, 3);
 		RunUntil(() => GameObject.Find("Dummy1(Clone)") != null);
 	}
 
