@@ -172,6 +172,34 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void HitsAreIgnoredWhileGuarding()
+	{
+		Enemy_AI enemy = Opponent(attacks: false);
+		arena.playerLife.SetValueCurrent(10);
+		Run(2.1f);
+		foreach (string guard in new[] { "SwordBlockHighLeft", "SwordParryMidLeft" })
+		{
+			player.animation.Play(guard);
+			player.OnHit(3);
+			Assert.Equal(10, arena.playerLife.valueCurrent);
+		}
+		enemy.OnChangeEnemyState(Enemy_AI.EnemyStates.ATTACKING);
+		Assert.False(enemy.OnGetDamage(29));
+		Assert.Equal(50, arena.enemyLife.valueCurrent);
+	}
+
+	[Fact]
+	public void PowerBarLeftFullGrowsAfterALevelUp()
+	{
+		RomanPlayer.level = 2;
+		arena.playerPower.SetValueCurrent(10);
+		arena.GenerateNextDummy(5);
+		Assert.Equal(14, arena.playerPower.valueMax);
+		Assert.Equal(5, arena.playerPower.valueCurrent);
+		Assert.Equal(2, RomanPlayer.level);
+	}
+
+	[Fact]
 	public void DeathFetchesAdsAndReloadsKeepingTheLevel()
 	{
 		RomanPlayer.level = 2;
@@ -223,6 +251,7 @@ public class ArenaTests
 		Assert.Equal(1, moved[0].x);
 		Assert.NotEqual(0, moved[0].y);
 		moved = Modify<Twist>(t => t.twist = 0.4f);
+		Assert.Equal(new Vector3(1, 0, 0), moved[0]);
 		Assert.Equal(1, moved[1].y);
 		Assert.NotEqual(new Vector3(0, 1, 1), moved[1]);
 		Assert.Equal(new Vector3(0, 1, 1), Modify<Twist>(t => { })[1]);
