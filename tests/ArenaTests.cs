@@ -136,7 +136,7 @@ public class ArenaTests
 		Enemy_AI enemy = Opponent(attacks: false);
 		Gestures.Swipe(new Vector2(0, 1), false);
 		Run(1);
-		Assert.Equal(50 - 29, arena.enemyLife.valueCurrent);
+		Assert.Equal(50 - player.swordDamage, arena.enemyLife.valueCurrent);
 		Run(1.5f);
 		Gestures.Swipe(new Vector2(0, 1), false);
 		Run(1);
@@ -159,16 +159,16 @@ public class ArenaTests
 	[Fact]
 	public void EnemyAttackLowersLifeAndThePlayerDodgesBack()
 	{
-		Opponent();
+		Enemy_AI enemy = Opponent();
 		arena.playerLife.SetValueCurrent(10);
 		RunUntil(() => arena.playerLife.valueCurrent < 10);
-		Assert.Equal(7, arena.playerLife.valueCurrent);
+		Assert.Equal(10 - enemy.damage, arena.playerLife.valueCurrent);
 		Assert.Equal(RomanPlayer.PlayerStates.HIT, player.GetState());
 		Assert.Equal("SwordDodgeBackwards", player.animation.clip.name);
 		Run(1.1f);
 		Assert.Equal(RomanPlayer.PlayerStates.AVOIDING, player.GetState());
-		player.OnHit(3);
-		Assert.Equal(7, arena.playerLife.valueCurrent);
+		player.OnHit(enemy.damage);
+		Assert.Equal(10 - enemy.damage, arena.playerLife.valueCurrent);
 	}
 
 	[Fact]

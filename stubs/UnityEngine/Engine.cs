@@ -35,7 +35,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Clears the scene and builds the level; static fields keep their values.
+		// Clears the scene and builds the level; Awake and OnEnable run once it is built, as for a
+		// loaded scene. Static fields keep their values.
 		public static void LoadLevel(int index)
 		{
 			foreach (GameObject go in scene.ToArray()) Remove(go);

@@ -135,7 +135,7 @@ namespace UnityEngine
 		// The maximum is excluded.
 		public static int Range(int min, int max) { return min < max ? generator.Next(min, max) : min; }
 		// The maximum is included.
-		public static float Range(float min, float max) { return min + (max - min) * (float)generator.NextDouble(); }
+		public static float Range(float min, float max) { return min + (max - min) * generator.Next(0, 16777217) / 16777216f; }
 	}
 
 	public struct Color
