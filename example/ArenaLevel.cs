@@ -81,11 +81,12 @@ public static class ArenaLevel
 
 	static AudioClip Sound(string name) { return new AudioClip { name = name, length = 1 }; }
 
-	// Clips of about a second each.
+	// Clips of about a second each; the first is the default clip.
 	static Animation Animate(GameObject go, params string[] clips)
 	{
 		Animation animation = go.AddComponent<Animation>();
 		foreach (string clip in clips) animation.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+		animation.clip = animation.GetClip(clips[0]);
 		return animation;
 	}
 

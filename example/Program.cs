@@ -40,7 +40,7 @@ void Report()
 	Console.WriteLine($"bars: life {Bar(arena.playerLife)}, power {Bar(arena.playerPower)}, enemy {Bar(arena.enemyLife)}");
 	RomanPlayer player = GameObject.FindWithTag("Player").GetComponent<RomanPlayer>();
 	int props = player.levelUpProps.Count(p => p.renderer.enabled);
-	Console.WriteLine($"player: {player.GetState()}, level {RomanPlayer.level}, props {props}, gesture {(Vector2)player.playerGesture}, clip {player.animation.clip?.name}, at {player.transform.position}");
+	Console.WriteLine($"player: {player.GetState()}, level {RomanPlayer.level}, props {props}, gesture {(Vector2)player.playerGesture}, clip {player.animation.playing}, at {player.transform.position}");
 	// The topmost objects made since the level loaded.
 	IEnumerable<GameObject> made = Engine.objects.Where(o => !built.Contains(o) && (o.transform.parent == null || built.Contains(o.transform.parent.gameObject)));
 	Console.WriteLine("made: " + string.Join(", ", made.Select(o => o.name + " " + o.transform.position)));

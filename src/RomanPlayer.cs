@@ -24,6 +24,7 @@ public class RomanPlayer : MonoBehaviour {
 		public static int level = 1;
 		bool attackedThisFrame;
 		float lastHitTime = 0;
+		string selectedTurnAnimation = "";
 
 		[SerializeField]
 		AudioClip[] hitSounds;
@@ -189,7 +190,8 @@ public class RomanPlayer : MonoBehaviour {
 			
 			case PlayerStates.ATTACKING:
 
-				string selectedTurnAnimation = "SwordHighSwordStraightDown";
+				selectedTurnAnimation = "SwordHighSwordStraightDown";
+				attackedThisFrame = false;
 				
 				if (Mathf.Abs(playerGesture.x) > Mathf.Abs(playerGesture.y)){
 					if (playerGesture.x > 0){
@@ -241,7 +243,7 @@ public class RomanPlayer : MonoBehaviour {
 				
 				animation.wrapMode = WrapMode.Once;
 				animation.Play("SwordDying");
-				animation.clip.wrapMode = WrapMode.Once;
+				animation.GetClip("SwordDying").wrapMode = WrapMode.Once;
 				animation.wrapMode = WrapMode.Once;
 				
 				// The restart is scheduled 0.1 s before the dying clip ends.
@@ -310,10 +312,10 @@ public class RomanPlayer : MonoBehaviour {
 
 		public void OnHit(int damage){
 
-			// While a block or parry clip is current, hits are ignored.
+			// While a block or parry swing is playing, hits are ignored.
 			if (playerState == PlayerStates.DEAD || playerState == PlayerStates.HIT || 
-			    animation.clip.name.ToLower().Contains("block") ||
-			    animation.clip.name.ToLower().Contains("parry")	){
+			    animation.IsPlaying(selectedTurnAnimation) && (selectedTurnAnimation.ToLower().Contains("block") ||
+			    selectedTurnAnimation.ToLower().Contains("parry"))	){
 				return;
 			}
 

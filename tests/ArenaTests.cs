@@ -95,7 +95,7 @@ public class ArenaTests
 		player.OnChangeState(RomanPlayer.PlayerStates.AVOIDING);
 		Engine.Step();
 		Assert.Equal(RomanPlayer.PlayerStates.ATTACKING, player.GetState());
-		Assert.Contains(player.animation.clip.name, new[] { "SwordHighSwordStraightDown", "SwordShieldBlockHighFront", "SwordBlockHighLeft" });
+		Assert.Contains(new[] { "SwordHighSwordStraightDown", "SwordShieldBlockHighFront", "SwordBlockHighLeft" }, player.animation.IsPlaying);
 		Assert.Equal(Vector3.zero, player.playerGesture);
 		Gestures.Swipe(Vector2.zero, false);
 		Assert.Equal(Vector3.zero, player.playerGesture);
@@ -152,7 +152,12 @@ public class ArenaTests
 		Run(0.5f);
 		Assert.NotEqual(from, player.transform.position);
 		Assert.Equal(from.magnitude, player.transform.position.magnitude, 3);
-		RunUntil(() => GameObject.Find("Dummy1(Clone)") != null);
+		// The kill ended the swing early; the first swing at the next trainer still lands.
+		Opponent(attacks: false);
+		RunUntil(() => player.GetState() == RomanPlayer.PlayerStates.AVOIDING);
+		Gestures.Swipe(new Vector2(0, 1), false);
+		Run(1);
+		Assert.Equal(50 - player.swordDamage, arena.enemyLife.valueCurrent);
 	}
 
 	[Fact]
@@ -163,7 +168,7 @@ public class ArenaTests
 		RunUntil(() => arena.playerLife.valueCurrent < 10);
 		Assert.Equal(10 - enemy.damage, arena.playerLife.valueCurrent);
 		Assert.Equal(RomanPlayer.PlayerStates.HIT, player.GetState());
-		Assert.Equal("SwordDodgeBackwards", player.animation.clip.name);
+		Assert.True(player.animation.IsPlaying("SwordDodgeBackwards"));
 		Run(1.1f);
 		Assert.Equal(RomanPlayer.PlayerStates.AVOIDING, player.GetState());
 		player.OnHit(enemy.damage);
@@ -176,9 +181,15 @@ public class ArenaTests
 		Enemy_AI enemy = Opponent(attacks: false);
 		arena.playerLife.SetValueCurrent(10);
 		Run(2.1f);
-		foreach (string guard in new[] { "SwordBlockHighLeft", "SwordParryMidLeft" })
+		// Swipes down and left pick a block or parry among their swings.
+		foreach ((string guard, Vector3 swipe) in new[] { ("SwordBlockHighLeft", new Vector3(0, -1, 0)), ("SwordParryMidLeft", new Vector3(-1, 0, 0)) })
 		{
-			player.animation.Play(guard);
+			while (!player.animation.IsPlaying(guard))
+			{
+				player.OnChangeState(RomanPlayer.PlayerStates.WAITING);
+				player.playerGesture = swipe;
+				player.OnChangeState(RomanPlayer.PlayerStates.ATTACKING);
+			}
 			player.OnHit(3);
 			Assert.Equal(10, arena.playerLife.valueCurrent);
 		}
@@ -209,7 +220,8 @@ public class ArenaTests
 		player.OnHit(1);
 		Assert.Equal(RomanPlayer.PlayerStates.DEAD, player.GetState());
 		Assert.Equal(0, arena.playerLife.valueCurrent);
-		Assert.Equal("SwordDying", player.animation.clip.name);
+		Assert.True(player.animation.IsPlaying("SwordDying"));
+		Assert.Equal(WrapMode.Once, player.animation.GetClip("SwordDying").wrapMode);
 		RunUntil(() => game == null);
 		Assert.Contains("HZVideoAd.fetch: default", log.ToString());
 		Assert.Contains("HZInterstitialAd.fetch: default", log.ToString());

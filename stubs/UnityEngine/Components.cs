@@ -31,18 +31,23 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
+		// The default clip; playing another clip leaves it as it is.
 		public AnimationClip clip;
 		public WrapMode wrapMode;
 		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 
+		// The clip last started, which the start prints. Clips are not timed, so it plays until the next.
+		public string playing { get; private set; }
+
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
 		public AnimationClip GetClip(string name) { return clips.GetValueOrDefault(name); }
+		public bool IsPlaying(string name) { return name == playing; }
 
 		public bool Play(string animation)
 		{
 			AnimationClip c = GetClip(animation);
 			if (c == null) Debug.Log("The animation state " + animation + " could not be played because it couldn't be found!");
-			else clip = c;
+			else playing = animation;
 			return c != null;
 		}
 
