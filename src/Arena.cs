@@ -359,10 +359,10 @@ public class Arena : MonoBehaviour
 		if(currentMessage == string.Empty)
 			return;
 
-		float curW = (float)Screen.width;
-		float curH = (float)Screen.height;
-		float desW = (float)1920;
-		float desH = (float)1200;
+		float curW = Screen.width;
+		float curH = Screen.height;
+		float desW = 1920;
+		float desH = 1200;
 		float ratioX = curW / desW;
 		float ratioY = curH / desH;
 		
@@ -422,13 +422,13 @@ public class Arena : MonoBehaviour
 	public void OnChangeShapeFor(TweenEvent e)
 	{
 		// OnSpawn passes parms in this order: first the sphere, then the enemy prefab.
-		GameObject oldModel = ((GameObject)e.parms[0]);
+		GameObject oldModel = (GameObject)e.parms[0];
 		oldModel.GetComponent<Twist>().twist = 0.1f;
 		oldModel.GetComponent<Twist>().rotationSpeed = 0.1f;
 		// A relative move sinks the old model 4 units, and its completion destroys it.
 		HOTween.To(oldModel.transform, 1, new TweenParms().Prop("localPosition", new Vector3(0,-4,0), true).Ease(EaseType.EaseInOutBack).OnComplete(OnDestroyObject, oldModel));
 
-		GameObject newModel = GameObject.Instantiate(((GameObject)e.parms[1])) as GameObject;
+		GameObject newModel = GameObject.Instantiate((GameObject)e.parms[1]) as GameObject;
 		newModel.transform.position = new Vector3(oldModel.transform.position.x, 0, oldModel.transform.position.z);
 		newModel.transform.LookAt(_player.transform.position + _player.transform.forward);
 		// Starts 12 units below. The 2.9 s relative tween raises it 12 units so it rises from the
@@ -475,20 +475,20 @@ public class Arena : MonoBehaviour
 
 	public void OnTrainerReady(TweenEvent e)
 	{
-		GameObject newModel = ((GameObject)e.parms[0]);
+		GameObject newModel = (GameObject)e.parms[0];
 		TrainerReady(newModel);
 	}
 
 	public void OnDestroyObject(TweenEvent e)
 	{
-		GameObject.DestroyImmediate(((GameObject)e.parms[0]));
+		GameObject.DestroyImmediate((GameObject)e.parms[0]);
 	}
 
 	private void OnSpawn()
 	{
 		// Parented to the player so it follows the orbit. The tween below moves it to 6 units in
 		// front of the player.
-		GameObject sphere = (GameObject)(GameObject.Instantiate(Resources.Load<GameObject>("Trainers/Sphere")));
+		GameObject sphere = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Trainers/Sphere"));
 		
 		// sandSfxs must not be empty.
 		sandSfx.clip = sandSfxs[UnityEngine.Random.Range(0, sandSfxs.Length)];

@@ -267,7 +267,7 @@ public class RomanPlayer : MonoBehaviour {
 		
 		public void OnSequenceCompleted(TweenEvent data){
 			// parms[0] is the next state passed in by AppendCallback below.
-			PlayerStates nextState = (PlayerStates)((object[])data.parms)[0];
+			PlayerStates nextState = (PlayerStates)data.parms[0];
 
 			OnChangeState(nextState );
 			Debug.Log("End of the player animation");
