@@ -475,8 +475,7 @@ public class Arena : MonoBehaviour
 
 	public void OnTrainerReady(TweenEvent e)
 	{
-		GameObject newModel = (GameObject)e.parms[0];
-		TrainerReady(newModel);
+		TrainerReady((GameObject)e.parms[0]);
 	}
 
 	public void OnDestroyObject(TweenEvent e)

@@ -164,9 +164,8 @@ public class Enemy_AI : MonoBehaviour {
 				if(isAnimated) {
 					animation.CrossFade("Die",.1f);
 					
-					float t = animation.GetClip("Die").length;
 					// Destroys the enemy once the Die clip has finished playing.
-					Invoke("DestroyMe", t);
+					Invoke("DestroyMe", animation.GetClip("Die").length);
 				}
 				else {
 					// Sinks the enemy 11 units and spins it by a random amount up to 90 degrees,
@@ -183,7 +182,7 @@ public class Enemy_AI : MonoBehaviour {
 					);
 				}
 				
-				GameObject eFX = Instantiate(Resources.Load<GameObject>("Explosions/EnemyExplosion"), transform.position + new Vector3(0, 0.266707f, 0), transform.rotation) as GameObject;
+				Instantiate(Resources.Load<GameObject>("Explosions/EnemyExplosion"), transform.position + new Vector3(0, 0.266707f, 0), transform.rotation);
 				if(explosionSound != null) {
 					sfx.clip = explosionSound;
 					sfx.Play();
