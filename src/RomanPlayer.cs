@@ -22,7 +22,7 @@ public class RomanPlayer : MonoBehaviour {
 		PlayerStates playerState;
 		float lastSwordAttack = 0;
 		public static int level = 1;
-		bool attackedThisFrame;
+		bool attackedThisSwing;
 		float lastHitTime = 0;
 		string selectedTurnAnimation = "";
 
@@ -97,11 +97,11 @@ public class RomanPlayer : MonoBehaviour {
 				// after 1.2 s.
 				float deltaAttack = Time.time - lastSwordAttack;
 				if (deltaAttack > 1.2f){
-					attackedThisFrame = false;
+					attackedThisSwing = false;
 					OnChangeState(PlayerStates.AVOIDING);
-				}else if (!attackedThisFrame && deltaAttack > 0.5f){
+				}else if (!attackedThisSwing && deltaAttack > 0.5f){
 					// This flag keeps the damage to one hit per swing.
-					attackedThisFrame = true;
+					attackedThisSwing = true;
 					Transform closestEnemy = null;
 					// Enemies 999 units away or more are never targeted.
 					float distMin = 999;
@@ -191,7 +191,7 @@ public class RomanPlayer : MonoBehaviour {
 			case PlayerStates.ATTACKING:
 
 				selectedTurnAnimation = "SwordHighSwordStraightDown";
-				attackedThisFrame = false;
+				attackedThisSwing = false;
 				
 				if (Mathf.Abs(playerGesture.x) > Mathf.Abs(playerGesture.y)){
 					if (playerGesture.x > 0){
