@@ -267,7 +267,7 @@ public class Arena : MonoBehaviour
 					{
 						// A tap, or a gesture that is too slow or too short, is sent as an up
 						// swipe.
-						_player.playerGesture = new Vector2(0, 1);
+						_player.playerGesture = Vector2.up;
 					}
 					break;
 				}
@@ -344,7 +344,7 @@ public class Arena : MonoBehaviour
 		{
 		case RomanPlayer.PlayerStates.RUNNING:
 			// Orbits the world origin around Y at 10 degrees per second.
-			_player.transform.RotateAround(Vector3.zero, new Vector3(0, 1, 0), 10 * Time.deltaTime);
+			_player.transform.RotateAround(Vector3.zero, Vector3.up, 10 * Time.deltaTime);
 			break;
 		case RomanPlayer.PlayerStates.WAITING: break;
 		}
@@ -498,7 +498,7 @@ public class Arena : MonoBehaviour
 		sphere.transform.parent = _player.transform;
 		sphere.GetComponent<Twist>().twist = 0;
 		sphere.transform.Translate(new Vector3(0, -1, 0), Space.Self);
-		sphere.transform.RotateAround(Vector3.zero, new Vector3(0, 1, 0), 23);
+		sphere.transform.RotateAround(Vector3.zero, Vector3.up, 23);
 		sphere.GetComponent<SinusCurveModifier>().speed = 1;
 		
 		GameObject model = null;

@@ -245,7 +245,7 @@ public class Enemy_AI : MonoBehaviour {
 					
 					// Damage is dealt only when enemyHitFX is assigned and a player exists.
 					if(enemyHitFX != null && _player != null) {
-						Instantiate(enemyHitFX, _player.transform.position + new Vector3(0, 1f, 0), _player.transform.rotation);
+						Instantiate(enemyHitFX, _player.transform.position + Vector3.up, _player.transform.rotation);
 						_player.OnHit(damage);
 					}
 				}

@@ -123,7 +123,7 @@ public class RomanPlayer : MonoBehaviour {
 					if (attackFX != null){
 						GameObject fx = (GameObject)GameObject.Instantiate(
 							attackFX,
-							closestEnemy.position + new Vector3( 0, 1, 0),
+							closestEnemy.position + Vector3.up,
 							Quaternion.identity);
 						Destroy(fx, 2);
 					}
